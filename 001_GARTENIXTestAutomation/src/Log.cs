@@ -232,6 +232,26 @@ namespace GARTENIX.TestAutomation
         /// This level of logging tends to be used for tests generated from scratch.
         /// </summary>
         L6High = 6,
+
+        /// <summary>
+        /// Same level as L0Low: anything marked Info will be printed.
+        /// </summary>
+        Info = L0Low,
+
+        /// <summary>
+        /// Same level as L2Medium: anything marked Warning will be printed.
+        /// </summary>
+        Warning = L2Medium,
+
+        /// <summary>
+        /// Same level as L4Results: anything marked Important will be printed.
+        /// </summary>
+        Important = L4Results,
+
+        /// <summary>
+        /// Same level as L6High, the level Log.Error writes at.
+        /// </summary>
+        Error = L6High,
     }
 
     /// <summary>

@@ -49,6 +49,7 @@ namespace GARTENIX.TestAutomation.Data
             _Ranges.Add(StringType.Cyrillic, RangeTreeNode.GetInstance("Cyrillic", (char)1024, (char)1327));
             _Ranges.Add(StringType.Hebrew, RangeTreeNode.GetInstance("Hebrew", (char)1424, (char)1535));
             _Ranges.Add(StringType.Arabic, RangeTreeNode.GetInstance("Arabic", (char) 1536, (char)1919));
+            _Ranges.Add(StringType.ZeroLength, RangeTreeNode.GetInstance("ZeroLength", (char)0, (char)0));
         }
 
         public string Next()

@@ -23,5 +23,6 @@ namespace GARTENIX.TestAutomation.Data
         Cyrillic = 512,
         Hebrew = 1024,
         Arabic = 2048,
+        ZeroLength = 4096,
     }
 }

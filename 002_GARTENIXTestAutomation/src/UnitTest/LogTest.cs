@@ -1,6 +1,5 @@
 using Microsoft.VisualStudio.TestTools.UnitTesting;
 using GARTENIX.TestAutomation.Data;
-using GARTENIX.TestAutomation.Utility;
 using System.IO;
 using System.Diagnostics;
 
@@ -41,6 +40,7 @@ namespace GARTENIX.TestAutomation.UnitTest {
         [TestInitialize]
         public void LogTestsInitialize() {
             traceStream = new StringWriter();
+            traceStream.NewLine = "\r\n";
             traceListener = new TextWriterTraceListener(traceStream);
             // Trace.Listeners is shared by the whole process, so anything traced during the test
             // also lands in this writer.

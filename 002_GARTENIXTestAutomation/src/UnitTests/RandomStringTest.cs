@@ -77,20 +77,20 @@ namespace GARTENIX.TestAutomation.UnitTests {
 
         [TestMethod]
         public void StringEmpty() {
-            string resultString = rsGen.Next(StringType.zeroLength, 0);
+            string resultString = rsGen.Next(StringType.ZeroLength, 0);
             Assert.AreEqual(resultString.Trim(), "", "empty string");
         }
         [TestMethod]
         public void StringGreek() {
             for (int i = 0; i < 50; i++) {
-                string greek = rsGen.Next(StringType.greek, 100);
+                string greek = rsGen.Next(StringType.Greek, 100);
                 Log.Info(greek, "Greek");
             }
         }
 
         [TestMethod]
         public void StringGreekAnalysis() {
-            string greek = rsGen.Next(StringType.greek, 100);
+            string greek = rsGen.Next(StringType.Greek, 100);
             Log.Info(greek, "StringGreekAnalysis");
             foreach (char g in greek) {
                 Log.Info("{0:X}:{1}", "Greek", (int)g, g.ToString());
@@ -101,7 +101,7 @@ namespace GARTENIX.TestAutomation.UnitTests {
 
         [TestMethod]
         public void StringCyrillicAnalysis() {
-            string greek = rsGen.Next(StringType.cyrillic, 100);
+            string greek = rsGen.Next(StringType.Cyrillic, 100);
             Log.Info(greek, "StringCyrillicAnalysis");
             foreach (char g in greek) {
                 Log.Info("{0:X}:{1}", "Cyrillic", (int)g, g.ToString());

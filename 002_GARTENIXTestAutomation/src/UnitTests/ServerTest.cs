@@ -1,5 +1,4 @@
 using Microsoft.VisualStudio.TestTools.UnitTesting;
-using GARTENIX.TestAutomation.Utility;
 using GARTENIX.TestAutomation.Data;
 
 namespace GARTENIX.TestAutomation.UnitTests {
