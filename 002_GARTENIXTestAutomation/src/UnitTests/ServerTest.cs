@@ -1,10 +1,11 @@
 using Microsoft.VisualStudio.TestTools.UnitTesting;
 using GARTENIX.TestAutomation.Data;
+using GARTENIX.TestAutomation.Server;
+using System.ServiceProcess;
 
 namespace GARTENIX.TestAutomation.UnitTests {
     /// <summary>
-    /// Defines only the test context property and no test methods, so MSTest runs nothing from this
-    /// class.
+    /// Tests of the Server part: Windows services, IIS and SQL Server queries.
     /// </summary>
     [TestClass]
     public class ServerTest {
@@ -20,6 +21,27 @@ namespace GARTENIX.TestAutomation.UnitTests {
             set {
                 testContextInstance = value;
             }
+        }
+
+        [TestMethod]
+        public void WindowsServiceStartStopRestart() {
+            string machine = "WindowsServiceTestMachine";
+            WindowsService.Start(machine, "TestService");
+            Assert.AreEqual(ServiceControllerStatus.Running, WindowsService.GetStatus(machine, "TestService"));
+            WindowsService.Stop(machine, "TestService");
+            Assert.AreEqual(ServiceControllerStatus.Stopped, WindowsService.GetStatus(machine, "TestService"));
+            WindowsService.Start(machine, "TestService");
+            // Restart of a running service stops it first, then starts it again.
+            WindowsService.Restart(machine, "TestService");
+            Assert.AreEqual(ServiceControllerStatus.Running, WindowsService.GetStatus(machine, "TestService"));
+        }
+
+        [TestMethod]
+        public void IisRestartFromStopped() {
+            string machine = "IisTestMachine";
+            Assert.AreEqual(ServiceControllerStatus.Stopped, IisHelper.GetStatus(machine));
+            IisHelper.Restart(machine);
+            Assert.AreEqual(ServiceControllerStatus.Running, IisHelper.GetStatus(machine));
         }
     }
 }
