@@ -1,3 +1,6 @@
+using System;
+using System.Data.SqlClient;
+using System.Xml;
 using Microsoft.VisualStudio.TestTools.UnitTesting;
 using GARTENIX.TestAutomation.Data;
 using GARTENIX.TestAutomation.Server;
@@ -21,6 +24,62 @@ namespace GARTENIX.TestAutomation.UnitTests {
             set {
                 testContextInstance = value;
             }
+        }
+
+        /// <summary>
+        /// The SQL Server stand-in on this machine, with a SQL login; each test uses a database of its own.
+        /// </summary>
+        private const string connectionString = "Data Source=localhost;User ID=test;Password=test;Initial Catalog=";
+
+        [TestMethod]
+        public void SqlExecNonQueryAndGetObject() {
+            SqlHelper sql = SqlHelper.GetInstance(connectionString + "SqlExecNonQuery");
+            sql.ExecNonQuery("DROP TABLE IF EXISTS Plants");
+            sql.ExecNonQuery("CREATE TABLE Plants (ID int, Name nvarchar(50))");
+            Assert.AreEqual(2, sql.ExecNonQuery("INSERT INTO Plants VALUES (1, 'Rose'), (2, 'Tulip')"), "rows affected");
+            Assert.AreEqual(2, sql.GetObject("SELECT COUNT(*) FROM Plants"), "count");
+        }
+
+        [TestMethod]
+        public void SqlExecReaderTurnsRowsIntoObjects() {
+            string connection = connectionString + "SqlExecReader";
+            SqlHelper.ExecNonQuery("DROP TABLE IF EXISTS Plants", connection);
+            SqlHelper.ExecNonQuery("CREATE TABLE Plants (ID int, Name nvarchar(50))", connection);
+            SqlHelper.ExecNonQuery("INSERT INTO Plants VALUES (1, 'Rose'), (2, 'Tulip')", connection);
+            Array plants = SqlHelper.ExecReader("SELECT ID, Name FROM Plants ORDER BY ID",
+                reader => reader.GetString(1) + reader.GetInt32(0), typeof(string), connection);
+            CollectionAssert.AreEqual(new string[] { "Rose1", "Tulip2" }, (string[])plants);
+        }
+
+        /// <summary>
+        /// GetXmlDocument adds "for xml auto" when the select lacks it, and leaves a select that has it as it is.
+        /// </summary>
+        [TestMethod]
+        public void SqlGetXmlDocument() {
+            SqlHelper sql = SqlHelper.GetInstance(connectionString + "SqlGetXmlDocument");
+            sql.ExecNonQuery("DROP TABLE IF EXISTS Plants");
+            sql.ExecNonQuery("CREATE TABLE Plants (ID int, Name nvarchar(50))");
+            sql.ExecNonQuery("INSERT INTO Plants VALUES (1, 'Rose'), (2, 'Tulip')");
+            XmlDocument doc = sql.GetXmlDocument("SELECT ID, Name FROM Plants WHERE ID = 2");
+            Assert.AreEqual("Plants", doc.DocumentElement.Name);
+            Assert.AreEqual("2", doc.DocumentElement.GetAttribute("ID"));
+            Assert.AreEqual("Tulip", doc.DocumentElement.GetAttribute("Name"));
+            doc = sql.GetXmlDocument("SELECT Name FROM Plants WHERE ID = 1 FOR XML AUTO");
+            Assert.AreEqual("Rose", doc.DocumentElement.GetAttribute("Name"));
+        }
+
+        /// <summary>
+        /// Server and database names sign in with integrated security, through the Kerberos realm.
+        /// </summary>
+        [TestMethod]
+        public void SqlIntegratedSecurity() {
+            Assert.AreEqual(42, SqlHelper.GetObject("SELECT 40 + 2", "localhost", "SqlIntegratedSecurity"));
+        }
+
+        [TestMethod]
+        [ExpectedException(typeof(SqlException))]
+        public void SqlBadStatementThrows() {
+            SqlHelper.ExecNonQuery("INSERT INTO NoSuchTable VALUES (1)", connectionString + "SqlBadStatement");
         }
 
         [TestMethod]
