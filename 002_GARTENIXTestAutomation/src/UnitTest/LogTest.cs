@@ -84,6 +84,26 @@ namespace GARTENIX.TestAutomation.UnitTest {
         }
 
         /// <summary>
+        /// With no destination nothing reaches the trace; with Trace alone a message reaches it once
+        /// (not again through Debug). MessageBox is not supported and throws.
+        /// </summary>
+        [TestMethod]
+        public void VerifyOutputTypes() {
+            try {
+                Log.WriteAllTo = OutputType.None;
+                Log.Error("Not written", "Context");
+                Assert.AreEqual("", this.CurrentTraceString);
+                Log.WriteAllTo = OutputType.Trace;
+                Log.Error("Message", "Context");
+                Assert.AreEqual("ERROR: Context: Message\r\n", this.CurrentTraceString);
+                Log.WriteErrorTo = OutputType.MessageBox;
+                Assert.ThrowsException<System.NotImplementedException>(() => Log.Error("Message", "Context"));
+            } finally {
+                Log.WriteAllTo = OutputType.Debug | OutputType.Console;
+            }
+        }
+
+        /// <summary>
         /// A message is written only when its level reaches the current Log.LogLevel; Log.Error is
         /// written whatever the setting.
         /// </summary>

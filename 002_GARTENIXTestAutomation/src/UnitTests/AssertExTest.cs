@@ -178,6 +178,22 @@ namespace GARTENIX.TestAutomation.UnitTests {
         }
 
         [TestMethod]
+        [ExpectedException(typeof(AssertFailedException))]
+        public void VerifyDateTimesOutsideTolerance() {
+            DateTime a = new DateTime(2004, 1, 1, 12, 0, 0);
+            AssertEx.AreEqual(a, a.AddSeconds(-2), TimeSpan.FromSeconds(1), "");
+        }
+
+        /// <summary>
+        /// Arrays of the same length are verifiable; arrays of different lengths fail.
+        /// </summary>
+        [TestMethod]
+        public void VerifyArraysAreVerifiable() {
+            Assert.IsTrue(AssertEx.ArraysAreVerifiable(new int[] { 1, 2 }, new string[] { "a", "b" }, "same length"));
+            Assert.ThrowsException<AssertFailedException>(() => AssertEx.ArraysAreVerifiable(new int[] { 1, 2 }, new int[] { 1 }, "other length"));
+        }
+
+        [TestMethod]
         public void VerifyDateTimesTolerance() {
             DateTime a = DateTime.Now;
             System.Threading.Thread.Sleep(1);

@@ -47,6 +47,27 @@ namespace GARTENIX.TestAutomation.UnitTests {
             }
         }
 
+        /// <summary>
+        /// Two instances made with the same seed give the same values.
+        /// </summary>
+        [TestMethod()]
+        public void SeedRepeats() {
+            RandomData first = RandomData.GetInstance(1234);
+            RandomData second = RandomData.GetInstance(1234);
+            DateTime start = new DateTime(2004, 1, 1);
+            DateTime end = new DateTime(2004, 12, 31);
+            Assert.AreEqual(first.Int(), second.Int(), "Int");
+            Assert.AreEqual(first.Long(), second.Long(), "Long");
+            Assert.AreEqual(first.Date(start, end), second.Date(start, end), "Date");
+            Assert.AreEqual(first.String.Next(), second.String.Next(), "String");
+        }
+
+        [TestMethod()]
+        [ExpectedException(typeof(ArgumentException))]
+        public void DateStartNotBeforeEnd() {
+            rnd.Date("1/31/04", "1/31/04");
+        }
+
         [TestMethod()]
         public void EnumBVT() {
             for (int i = 0; i < 20; i++) {

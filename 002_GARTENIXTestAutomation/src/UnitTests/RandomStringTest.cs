@@ -111,6 +111,37 @@ namespace GARTENIX.TestAutomation.UnitTests {
         }
 
         /// <summary>
+        /// NextEmail gives exactly the length asked, with one '@' before one '.', each with characters
+        /// on both sides.
+        /// </summary>
+        [TestMethod]
+        public void NextEmailShape() {
+            for (int length = 5; length < 40; length++) {
+                string email = rsGen.NextEmail(length);
+                Assert.AreEqual(length, email.Length, email);
+                int at = email.IndexOf('@');
+                int dot = email.IndexOf('.');
+                Assert.IsTrue(at > 0 && at == email.LastIndexOf('@'), email);
+                Assert.IsTrue(dot > at + 1 && dot == email.LastIndexOf('.') && dot < length - 1, email);
+            }
+        }
+
+        [TestMethod]
+        [ExpectedException(typeof(ArgumentException))]
+        public void NextEmailTooShort() {
+            rsGen.NextEmail(4);
+        }
+
+        /// <summary>
+        /// A range with no characters, given as a node or as no StringType at all, is an ArgumentException.
+        /// </summary>
+        [TestMethod]
+        public void EmptyRangeThrows() {
+            Assert.ThrowsException<ArgumentException>(() => rsGen.Next(RangeTreeNode.GetInstance("empty", null), 10, false));
+            Assert.ThrowsException<ArgumentException>(() => rsGen.Next((StringType)0, 10));
+        }
+
+        /// <summary>
         /// Counts each character in resultString, then checks each count against sampleSize /
         /// range.Size within tolerance. It also checks that the distinct count equals both
         /// range.Size and the composition length, and that every composition character appears.
