@@ -31,6 +31,17 @@ namespace GARTENIX.TestAutomation.UnitTests {
         /// </summary>
         private const string connectionString = "Data Source=localhost;User ID=test;Password=test;Initial Catalog=";
 
+        /// <summary>
+        /// Makes the table Plants with two rows in the database given and returns its connection string.
+        /// </summary>
+        private static string CreatePlants(string database) {
+            string connection = connectionString + database;
+            SqlHelper.ExecNonQuery("DROP TABLE IF EXISTS Plants", connection);
+            SqlHelper.ExecNonQuery("CREATE TABLE Plants (ID int, Name nvarchar(50))", connection);
+            SqlHelper.ExecNonQuery("INSERT INTO Plants VALUES (1, 'Rose'), (2, 'Tulip')", connection);
+            return connection;
+        }
+
         [TestMethod]
         public void SqlExecNonQueryAndGetObject() {
             SqlHelper sql = SqlHelper.GetInstance(connectionString + "SqlExecNonQuery");
@@ -42,10 +53,7 @@ namespace GARTENIX.TestAutomation.UnitTests {
 
         [TestMethod]
         public void SqlExecReaderTurnsRowsIntoObjects() {
-            string connection = connectionString + "SqlExecReader";
-            SqlHelper.ExecNonQuery("DROP TABLE IF EXISTS Plants", connection);
-            SqlHelper.ExecNonQuery("CREATE TABLE Plants (ID int, Name nvarchar(50))", connection);
-            SqlHelper.ExecNonQuery("INSERT INTO Plants VALUES (1, 'Rose'), (2, 'Tulip')", connection);
+            string connection = CreatePlants("SqlExecReader");
             Array plants = SqlHelper.ExecReader("SELECT ID, Name FROM Plants ORDER BY ID",
                 reader => reader.GetString(1) + reader.GetInt32(0), typeof(string), connection);
             CollectionAssert.AreEqual(new string[] { "Rose1", "Tulip2" }, (string[])plants);
@@ -56,10 +64,7 @@ namespace GARTENIX.TestAutomation.UnitTests {
         /// </summary>
         [TestMethod]
         public void SqlGetXmlDocument() {
-            SqlHelper sql = SqlHelper.GetInstance(connectionString + "SqlGetXmlDocument");
-            sql.ExecNonQuery("DROP TABLE IF EXISTS Plants");
-            sql.ExecNonQuery("CREATE TABLE Plants (ID int, Name nvarchar(50))");
-            sql.ExecNonQuery("INSERT INTO Plants VALUES (1, 'Rose'), (2, 'Tulip')");
+            SqlHelper sql = SqlHelper.GetInstance(CreatePlants("SqlGetXmlDocument"));
             XmlDocument doc = sql.GetXmlDocument("SELECT ID, Name FROM Plants WHERE ID = 2");
             Assert.AreEqual("Plants", doc.DocumentElement.Name);
             Assert.AreEqual("2", doc.DocumentElement.GetAttribute("ID"));
