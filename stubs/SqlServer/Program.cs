@@ -260,8 +260,8 @@ namespace SqlServerStandIn
         }
 
         /// <summary>
-        /// One row, one string: an element a row, named after the table in the FROM clause,
-        /// with each non-null column as an attribute
+        /// One string, split as SQL Server splits it into rows of 2033 characters: an element a row,
+        /// named after the table in the FROM clause, with each non-null column as an attribute
         /// </summary>
         private static void WriteXmlResult(BinaryWriter writer, SqliteDataReader reader, List<object[]> rows, string sql)
         {
@@ -283,9 +283,13 @@ namespace SqlServerStandIn
             writer.Write((byte)0x81);
             writer.Write((ushort)1);
             WriteColumn(writer, "XML", 'S');
-            writer.Write((byte)0xD1);
-            WriteValue(writer, xml.ToString(), 'S');
-            WriteDone(writer, 0x11, 0xC1, 1);
+            int chunks = 0;
+            for (int start = 0; start < xml.Length; start += 2033, chunks++)
+            {
+                writer.Write((byte)0xD1);
+                WriteValue(writer, xml.ToString(start, Math.Min(2033, xml.Length - start)), 'S');
+            }
+            WriteDone(writer, 0x11, 0xC1, chunks);
         }
 
         /// <summary>

@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Data.SqlClient;
+using System.Text;
 using System.Xml;
 
 namespace GARTENIX.TestAutomation.Server
@@ -62,7 +63,8 @@ namespace GARTENIX.TestAutomation.Server
 
         /// <summary>
         /// Executes a command that requires FOR XML to be in it.
-        /// FOR XML AUTO will be added if it is not present.
+        /// FOR XML AUTO will be added if no FOR XML is present.
+        /// The elements of several rows, or of none, are put under one element "root".
         /// </summary>
         /// <param name="select">Command string</param>
         /// <returns>XmlDocument</returns>
@@ -79,7 +81,7 @@ namespace GARTENIX.TestAutomation.Server
 
         public static XmlDocument GetXmlDocument(string select, string connectionString)
         {
-            if (select.ToLower().IndexOf("for xml auto".ToLower()) < 0)
+            if (select.ToLower().IndexOf("for xml".ToLower()) < 0)
             {
                 select = select + " for xml auto";
             }
@@ -89,8 +91,19 @@ namespace GARTENIX.TestAutomation.Server
                 cn.Open();
                 using (SqlCommand cmd = new SqlCommand(select, cn))
                 {
-                    object o = cmd.ExecuteScalar();
-                    doc.LoadXml(o.ToString());
+                    // SQL Server splits a long result into several rows
+                    StringBuilder xml = new StringBuilder();
+                    using (SqlDataReader reader = cmd.ExecuteReader())
+                    {
+                        while (reader.Read())
+                        {
+                            xml.Append(reader.GetString(0));
+                        }
+                    }
+                    XmlDocumentFragment elements = doc.CreateDocumentFragment();
+                    elements.InnerXml = xml.ToString();
+                    XmlNode root = (elements.ChildNodes.Count == 1) ? doc : doc.AppendChild(doc.CreateElement("root"));
+                    root.AppendChild(elements);
                 }
             }
             return doc;

@@ -40,6 +40,8 @@ namespace GARTENIX.TestAutomation.Verify
         public static bool ArraysAreVerifiable(Array expected, Array actual, string message)
         {
             VerifyNullParity(expected, actual, message);
+            if (expected == null)
+                return false;
             Assert.AreEqual(expected.Length, actual.Length, 0, "Arrays not verifiable: Array length of " + message);
             if (expected.Length != actual.Length)
                 return false;

@@ -37,7 +37,7 @@ namespace GARTENIX.TestAutomation.UnitTests {
         private static string CreatePlants(string database) {
             string connection = connectionString + database;
             SqlHelper.ExecNonQuery("DROP TABLE IF EXISTS Plants", connection);
-            SqlHelper.ExecNonQuery("CREATE TABLE Plants (ID int, Name nvarchar(50))", connection);
+            SqlHelper.ExecNonQuery("CREATE TABLE Plants (ID int, Name nvarchar(4000))", connection);
             SqlHelper.ExecNonQuery("INSERT INTO Plants VALUES (1, 'Rose'), (2, 'Tulip')", connection);
             return connection;
         }
@@ -61,6 +61,7 @@ namespace GARTENIX.TestAutomation.UnitTests {
 
         /// <summary>
         /// GetXmlDocument adds "for xml auto" when the select lacks it, and leaves a select that has it as it is.
+        /// It reads the whole result, and puts the elements of several rows under one root element.
         /// </summary>
         [TestMethod]
         public void SqlGetXmlDocument() {
@@ -71,6 +72,10 @@ namespace GARTENIX.TestAutomation.UnitTests {
             Assert.AreEqual("Tulip", doc.DocumentElement.GetAttribute("Name"));
             doc = sql.GetXmlDocument("SELECT Name FROM Plants WHERE ID = 1 FOR XML AUTO");
             Assert.AreEqual("Rose", doc.DocumentElement.GetAttribute("Name"));
+            // Several rows come under one root element; a long result, which SQL Server sends in several rows, comes whole.
+            Assert.AreEqual(2, sql.GetXmlDocument("SELECT ID FROM Plants").DocumentElement.ChildNodes.Count);
+            sql.ExecNonQuery("INSERT INTO Plants VALUES (3, '" + new string('x', 3000) + "')");
+            Assert.AreEqual(3000, sql.GetXmlDocument("SELECT Name FROM Plants WHERE ID = 3").DocumentElement.GetAttribute("Name").Length);
         }
 
         /// <summary>
