@@ -18,10 +18,10 @@ namespace GARTENIX.TestAutomation.Server
         /// </summary>
         public static void Start(string machineName, string serviceName)
         {
-            using (ServiceController contianer = new ServiceController(serviceName, machineName))
+            using (ServiceController serviceController = new ServiceController(serviceName, machineName))
             {
-                contianer.Start();
-                contianer.WaitForStatus(ServiceControllerStatus.Running, serviceWaitTimeout);
+                serviceController.Start();
+                serviceController.WaitForStatus(ServiceControllerStatus.Running, serviceWaitTimeout);
             }
         }
 
@@ -32,10 +32,10 @@ namespace GARTENIX.TestAutomation.Server
         /// <param name="serviceName">The name of the service as defined in services.msc</param>
         public static void Stop(string machineName, string serviceName)
         {
-            using (ServiceController contianer = new ServiceController(serviceName, machineName))
+            using (ServiceController serviceController = new ServiceController(serviceName, machineName))
             {
-                contianer.Stop();
-                contianer.WaitForStatus(ServiceControllerStatus.Stopped, serviceWaitTimeout);
+                serviceController.Stop();
+                serviceController.WaitForStatus(ServiceControllerStatus.Stopped, serviceWaitTimeout);
             }
         }
 
@@ -66,9 +66,9 @@ namespace GARTENIX.TestAutomation.Server
 
         public static ServiceControllerStatus GetStatus(string machineName, string serviceName)
         {
-            using (ServiceController contianer = new ServiceController(serviceName, machineName))
+            using (ServiceController serviceController = new ServiceController(serviceName, machineName))
             {
-                return contianer.Status;
+                return serviceController.Status;
             }
         }
     }
