@@ -2,7 +2,7 @@ using Microsoft.VisualStudio.TestTools.UnitTesting;
 
 namespace GARTENIX.TestAutomation.UnitTest {
     [TestClass()]
-    public class UnitTest1 {
+    public class ArithmeticTest {
 
         private TestContext testContextInstance;
 
@@ -20,7 +20,7 @@ namespace GARTENIX.TestAutomation.UnitTest {
         }
 
         [TestMethod()]
-        public void TestMethod1() {
+        public void IntegerAndFloatArithmetic() {
             int x = 0;
             Assert.IsTrue(x == 0, "x==0");
             // The pre-increment result is assigned back, so x ends at 1 rather than staying 0.
